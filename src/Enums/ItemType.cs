@@ -1,0 +1,13 @@
+/*
+ * Kinds of item a filter's settings list can hold.
+ */
+namespace Luminar4.Filters.Enums
+{
+    public enum ItemType
+    {
+        Slider,
+        CheckBox,
+        Curves,
+        Separator
+    }
+}
