@@ -8,7 +8,6 @@ using Common.Infrastructure.Enums;
 using Luminar.Filters.Models.Effects;
 using Luminar4.Filters.DataModels;
 using Luminar4.Filters.Models.Effects;
-using Luminar4.Filters.ViewModels.BaseEffects;
 
 namespace Luminar4.Filters.Factories
 {

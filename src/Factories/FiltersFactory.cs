@@ -19,6 +19,7 @@ using Luminar4.Filters.ViewModels;
 using Common.Core.Interfaces.Filters;
 using Common.Core.Interfaces;
 using Common.Infrastructure.ApplicationEnvironment;
+using FilterModel = Luminar4.Filters.Models.Filters.FilterModel;
 
 namespace Luminar4.Filters.Factories
 {
@@ -133,6 +134,10 @@ namespace Luminar4.Filters.Factories
                     return new PortraitEnhancerFilterModel(parent, filter, document, renderManager, _effectsFactory, _dispatcher);
                 case FilterType.SkinEnhancer:
                     return new SkinEnhancerFilterModel(parent, filter, document, renderManager, _effectsFactory, _dispatcher);
+                case FilterType.SkinSoftener:
+                    return new SkinSoftenerFilterModel(parent, filter, document, renderManager, _effectsFactory);
+                case FilterType.PeopleSlimFilter:
+                    return new SlimPeopleFilterModel(parent, filter, document, renderManager, _effectsFactory);
                 default:
                     return new FilterModel(parent, filter, document, renderManager, _effectsFactory);
             }

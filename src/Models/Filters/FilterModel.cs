@@ -17,7 +17,6 @@ using Luminar.Filters.ViewModels.Effects;
 using Luminar4.Filters.DataModels;
 using Luminar4.Filters.ViewModels;
 using Luminar4.Filters.ViewModels.Buttons;
-using Luminar4.Filters.ViewModels.Effects;
 using Luminar4.Filters.ViewModels.Sliders;
 using EffectModel = Luminar.Filters.Models.EffectModel;
 using SliderViewModel = Luminar.Filters.ViewModels.BaseEffects.SliderViewModel;

@@ -11,7 +11,8 @@ namespace Luminar4.Filters.Models.Filters
             FiltersGroupModel filtersGroup,
             IFilterDTO filter,
             IImageDocument document,
-            IEffectsFactory effectsFactory) : base(filtersGroup, filter, document, effectsFactory)
+            IRenderManager renderManager,
+            IEffectsFactory effectsFactory) : base(filtersGroup, filter, document, renderManager, effectsFactory)
         {
         }
 
