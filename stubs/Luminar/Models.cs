@@ -7,11 +7,14 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Common.Core.Events.DocumentEvents;
 using Common.Core.Interfaces;
 using Common.Core.Interfaces.Filters;
 using Common.Filters.Interfaces;
 using Common.Infrastructure.Interfaces.History;
+using Common.Infrastructure.Logics;
 using Luminar.Filters.Models.Effects;
+using Prism.Events;
 
 namespace Luminar.Filters.Models
 {
@@ -34,6 +37,7 @@ namespace Luminar.Filters.Models
             Effects = filter.Effects.Select(x => effectsFactory.CreateEffect(x, document, this)).ToList();
             _document = document;
             Subscribe(document);
+            EventContainer.EventInstance.EventAggregator.GetEvent<CurrentLayerChanged>().Subscribe(OnCurrentLayerChanged, ThreadOption.UIThread, false);
         }
 
         /// <summary>
@@ -198,6 +202,17 @@ namespace Luminar.Filters.Models
             if (document?.FiltersService != null)
             {
                 document.FiltersService.EffectsUpdated -= OnEffectsUpdated;
+            }
+        }
+
+        /// <summary>
+        /// A new current layer of this filter's document may change whether the filter applies.
+        /// </summary>
+        private void OnCurrentLayerChanged(ILayer layer)
+        {
+            if (_document != null && _document.CurrentLayer == layer)
+            {
+                CheckFilterEnable(_document);
             }
         }
 

@@ -1,0 +1,75 @@
+using System.ComponentModel;
+using Common.Core.Documents;
+using Common.Infrastructure.Enums;
+using Luminar.Filters.Models;
+using Xunit;
+
+namespace Luminar4.Filters.Tests
+{
+    public class FilterPanelTests
+    {
+        private readonly RecordingViewFactory _viewFactory = new RecordingViewFactory();
+
+        [Fact]
+        public void GetView_FilterWithoutEffects_GivesNoView()
+        {
+            var factory = TestFilters.CreateFactory(_viewFactory);
+
+            var view = factory.GetView(new FiltersGroupModel(), TestFilters.Create(FilterType.Curves), new ImageDocument(), null, null, null);
+
+            Assert.Null(view);
+            Assert.Empty(_viewFactory.Views);
+        }
+
+        [Fact]
+        public void GetView_SameKeyTwice_BuildsTwiceAndResetHandsTheStoredViewBack()
+        {
+            var factory = TestFilters.CreateFactory(_viewFactory);
+            var layer = new Layer { LayerType = LayerTypeEnum.Image };
+
+            var first = factory.GetView(new FiltersGroupModel(), TestFilters.SplitToning(), new ImageDocument(layer), null, layer, null);
+            var second = factory.GetView(new FiltersGroupModel(), TestFilters.SplitToning(), new ImageDocument(layer), null, layer, null);
+            factory.Reset();
+            var afterReset = factory.GetView(new FiltersGroupModel(), TestFilters.SplitToning(), new ImageDocument(layer), null, layer, null);
+
+            Assert.NotSame(first, second);
+            Assert.Equal(2, _viewFactory.Views.Count);
+            Assert.Same(first, afterReset);
+        }
+
+        [Theory]
+        [InlineData(LayerTypeEnum.Image, false, LayerTypeEnum.Adjustment, false)]
+        [InlineData(LayerTypeEnum.Image, false, LayerTypeEnum.Image, true)]
+        public void GetView_LayerKindOrRawDiffers_UsesAnotherKey(LayerTypeEnum firstType, bool firstRaw, LayerTypeEnum secondType, bool secondRaw)
+        {
+            var factory = TestFilters.CreateFactory(_viewFactory);
+            var firstLayer = new Layer { LayerType = firstType, ImageSource = new LayerImageSource { IsRaw = firstRaw } };
+            var secondLayer = new Layer { LayerType = secondType, ImageSource = new LayerImageSource { IsRaw = secondRaw } };
+
+            var first = factory.GetView(new FiltersGroupModel(), TestFilters.SplitToning(), new ImageDocument(firstLayer), null, firstLayer, null);
+            factory.Reset();
+            var second = factory.GetView(new FiltersGroupModel(), TestFilters.SplitToning(), new ImageDocument(secondLayer), null, secondLayer, null);
+
+            Assert.NotSame(first, second);
+        }
+
+        [Fact]
+        public void Panel_SkyFilter_IsEnabledOnceTheCurrentLayerShowsSky()
+        {
+            var factory = TestFilters.CreateFactory(_viewFactory);
+            var layer = new Layer { LayerType = LayerTypeEnum.Background, HasSky = true };
+            var document = new ImageDocument(layer);
+            var filter = TestFilters.Create(FilterType.SkyReplacement, TestFilters.HiddenTexture());
+
+            var view = (RecordedView)factory.GetView(new FiltersGroupModel(), filter, document, null, layer, null);
+            var enabledBefore = view.ViewModel.IsEnabled;
+            var changes = 0;
+            ((INotifyPropertyChanged)view.ViewModel).PropertyChanged += (sender, e) => changes++;
+            document.CurrentLayer = layer;
+
+            Assert.False(enabledBefore);
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => changes == 1, 5000));
+            Assert.True(view.ViewModel.IsEnabled);
+        }
+    }
+}

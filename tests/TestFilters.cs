@@ -1,0 +1,71 @@
+using System.Collections.Generic;
+using Common.Core.DTO;
+using Common.Infrastructure.ApplicationEnvironment;
+using Common.Infrastructure.Enums;
+using Luminar.Filters.Interfaces;
+using Luminar4.Filters.Factories;
+using Luminar4.Filters.Interfaces;
+using Luminar4.Filters.ViewModels;
+
+namespace Luminar4.Filters.Tests
+{
+    /// <summary>
+    /// Filter DTOs as the host fills them, and the module's factories joined as the host joins
+    /// them, with a view factory that records the view models (WPF views do not load under Mono).
+    /// </summary>
+    internal static class TestFilters
+    {
+        public static MainFilterDTO Create(FilterType filterType, params EffectDTO[] effects)
+        {
+            var filter = new MainFilterDTO { FilterType = filterType, Name = filterType.ToString(), NameOriginal = filterType + "Original" };
+            filter.Effects.AddRange(effects);
+            return filter;
+        }
+
+        public static EffectDTO Slider(string paramName, double value = 0)
+        {
+            return new EffectDTO { EffectType = EffectType.Slider, ParamName = paramName, Name = paramName, EffectName = "MIPL" + paramName, Value = value, DefaultValue = value };
+        }
+
+        public static EffectDTO HiddenTexture()
+        {
+            return new EffectDTO { EffectType = EffectType.OptionalData, ParamName = "Texture", Name = "Texture", IsHidden = true };
+        }
+
+        public static MainFilterDTO SplitToning()
+        {
+            return Create(FilterType.SplitToning, Slider("Amount"), Slider("HighlightsHue"), Slider("HighlightsSaturation"),
+                Slider("ShadowsHue"), Slider("ShadowsSaturation"), Slider("Balance"));
+        }
+
+        public static FiltersFactory CreateFactory(RecordingViewFactory viewFactory, IPathsProvider pathsProvider = null)
+        {
+            var dispatcher = new ApplicationDispatcher();
+            return new FiltersFactory(new EffectsFactory(dispatcher), viewFactory, dispatcher, pathsProvider ?? new PathsProvider("resources", "user"));
+        }
+    }
+
+    internal class RecordingViewFactory : IFilterViewFactory
+    {
+        public List<RecordedView> Views { get; } = new List<RecordedView>();
+
+        public IFilterView GetFilterView(FilterType filterType, FilterViewModel viewModel)
+        {
+            var view = new RecordedView(filterType, viewModel);
+            Views.Add(view);
+            return view;
+        }
+    }
+
+    internal class RecordedView : IFilterView
+    {
+        public RecordedView(FilterType filterType, FilterViewModel viewModel)
+        {
+            FilterType = filterType;
+            ViewModel = viewModel;
+        }
+
+        public FilterType FilterType { get; }
+        public FilterViewModel ViewModel { get; }
+    }
+}
