@@ -47,7 +47,8 @@ namespace System.Windows.Interactivity
 
     /// <summary>
     /// A freezable collection, so that the behaviors in it take the element's data context for
-    /// their bindings. Behaviors are attached as they are added and detached as they are removed.
+    /// their bindings. Behaviors are attached as they are added, or, on an element that is not
+    /// loaded yet, once it is loaded and has its template; they are detached as they are removed.
     /// </summary>
     public sealed class BehaviorCollection : FreezableCollection<Behavior>
     {
@@ -55,20 +56,38 @@ namespace System.Windows.Interactivity
 
         internal BehaviorCollection(DependencyObject associatedObject)
         {
-            _associatedObject = associatedObject;
             ((INotifyCollectionChanged)this).CollectionChanged += OnCollectionChanged;
+            if (associatedObject is FrameworkElement element && !element.IsLoaded)
+            {
+                element.Loaded += OnElementLoaded;
+            }
+            else
+            {
+                _associatedObject = associatedObject;
+            }
+        }
+
+        private void OnElementLoaded(object sender, RoutedEventArgs e)
+        {
+            var element = (FrameworkElement)sender;
+            element.Loaded -= OnElementLoaded;
+            _associatedObject = element;
+            foreach (var behavior in this)
+            {
+                behavior.Attach(element);
+            }
         }
 
         private void OnCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
-            if (e.OldItems != null)
+            if (e.OldItems != null && _associatedObject != null)
             {
                 foreach (Behavior behavior in e.OldItems)
                 {
                     behavior.Detach();
                 }
             }
-            if (e.NewItems != null)
+            if (e.NewItems != null && _associatedObject != null)
             {
                 foreach (Behavior behavior in e.NewItems)
                 {

@@ -2,7 +2,8 @@
  * Stand-in for the host's filter model base: it builds its effects from the DTO through the
  * effects factory and keeps the document and the DTO. Effect updates go to the document's filters
  * service with a history step name; effects that the service changes are read back; reset, delete
- * and the enabled state work on the DTO.
+ * and the enabled state work on the DTO. When its document's current layer changes, it checks
+ * again whether the filter applies, as the host's layer panel makes every filter do.
  */
 using System;
 using System.Collections.Generic;
@@ -32,7 +33,6 @@ namespace Luminar.Filters.Models
 
         protected FilterModel(FiltersGroupModel filtersGroup, IFilterDTO filter, IImageDocument document, IEffectsFactory effectsFactory)
         {
-            FiltersGroup = filtersGroup;
             _filterDTO = filter;
             Effects = filter.Effects.Select(x => effectsFactory.CreateEffect(x, document, this)).ToList();
             _document = document;
@@ -45,7 +45,6 @@ namespace Luminar.Filters.Models
         /// </summary>
         public event Action FilterUpdated;
 
-        public FiltersGroupModel FiltersGroup { get; }
         public List<IEffectModel> Effects { get; }
         public string Name => _filterDTO.Name;
 

@@ -1,6 +1,6 @@
 /*
  * Stand-in for Prism's DelegateCommand (an outside library that no registry here serves): a
- * command that calls the given delegate, with an optional CanExecute check.
+ * command that calls the given delegate; it can always execute.
  */
 using System;
 using System.Windows.Input;
@@ -10,37 +10,26 @@ namespace Prism.Commands
     public class DelegateCommand<T> : ICommand
     {
         private readonly Action<T> _execute;
-        private readonly Func<T, bool> _canExecute;
 
-        public DelegateCommand(Action<T> execute, Func<T, bool> canExecute = null)
+        public DelegateCommand(Action<T> execute)
         {
             _execute = execute ?? throw new ArgumentNullException(nameof(execute));
-            _canExecute = canExecute;
         }
 
-        public event EventHandler CanExecuteChanged;
-
-        public bool CanExecute(T parameter)
+        event EventHandler ICommand.CanExecuteChanged
         {
-            return _canExecute?.Invoke(parameter) ?? true;
+            add { }
+            remove { }
         }
 
         public void Execute(T parameter)
         {
-            if (CanExecute(parameter))
-            {
-                _execute(parameter);
-            }
-        }
-
-        public void RaiseCanExecuteChanged()
-        {
-            CanExecuteChanged?.Invoke(this, EventArgs.Empty);
+            _execute(parameter);
         }
 
         bool ICommand.CanExecute(object parameter)
         {
-            return CanExecute(Convert(parameter));
+            return true;
         }
 
         void ICommand.Execute(object parameter)
@@ -69,8 +58,8 @@ namespace Prism.Commands
 
     public class DelegateCommand : DelegateCommand<object>
     {
-        public DelegateCommand(Action execute, Func<bool> canExecute = null)
-            : base(_ => execute(), canExecute == null ? (Func<object, bool>)null : _ => canExecute())
+        public DelegateCommand(Action execute)
+            : base(_ => execute())
         {
         }
 
