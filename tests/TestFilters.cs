@@ -1,4 +1,7 @@
+using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.Threading.Tasks;
 using Common.Core.DTO;
 using Common.Infrastructure.ApplicationEnvironment;
 using Common.Infrastructure.Enums;
@@ -6,6 +9,10 @@ using Luminar.Filters.Interfaces;
 using Luminar4.Filters.Factories;
 using Luminar4.Filters.Interfaces;
 using Luminar4.Filters.ViewModels;
+using Xunit;
+
+// Several areas share the host's singletons (navigation, event aggregator, settings).
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace Luminar4.Filters.Tests
 {
@@ -67,5 +74,24 @@ namespace Luminar4.Filters.Tests
 
         public FilterType FilterType { get; }
         public FilterViewModel ViewModel { get; }
+    }
+
+    /// <summary>
+    /// Queues dispatched actions; a test takes them and runs them itself.
+    /// </summary>
+    internal class QueueDispatcher : IDispatcher
+    {
+        private readonly BlockingCollection<Action> _pending = new BlockingCollection<Action>();
+
+        public Task InvokeAsync(Action action)
+        {
+            _pending.Add(action);
+            return Task.CompletedTask;
+        }
+
+        public Action TakeNext(int timeoutMilliseconds = 5000)
+        {
+            return _pending.TryTake(out var action, timeoutMilliseconds) ? action : null;
+        }
     }
 }

@@ -137,7 +137,9 @@ namespace Luminar4.Filters.DataModels
         /// of or pass. Example: with knots at X 0, 0.3, 0.5 and 1, moving index 1 to 0.6 stops at
         /// knot 2 (0.6 &gt; 0.45), giving 0, 0.5, 0.6, 1 and returning 2. If that knot is an edge,
         /// the move is refused: moving index 1 to 0.02 clamps to 0.025, which is within MinGap of
-        /// the first knot, so nothing moves.
+        /// the first knot, so nothing moves. It is refused too when the knot would end within MinGap
+        /// of that knot or of the next one past it, so the knots stay sorted and MinGap apart:
+        /// moving index 1 to 0.47 or to 0.52 leaves it at 0.3.
         /// </summary>
         public int MoveKnotToPoint(int knotIndex, Point point)
         {
@@ -175,7 +177,9 @@ namespace Luminar4.Filters.DataModels
                 }
                 
                 // can't move knot in this case
-                if (closeKnot == 0 || closeKnot == _knots.Count - 1)
+                if (closeKnot == 0 || closeKnot == _knots.Count - 1
+                    || (closeKnot != -1 && Math.Abs(point.X - _knots[closeKnot].X) < MinGap)
+                    || (closeKnot > knotIndex && point.X > _knots[closeKnot + 1].X - MinGap))
                 {
                     return knotIndex;
                 }

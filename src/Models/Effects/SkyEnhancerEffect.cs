@@ -15,6 +15,7 @@ namespace Luminar4.Filters.Models.Effects
 		public SkyEnhancerEffect(IFilterModel parent, IEffectDTO effect, IImageDocument document, IDispatcher dispatcher) : base(parent, effect)
 		{
 			_dispatcher = dispatcher;
+			RaiseIsEnabledChanged(false);
 			CheckHasSky(document);
 		}
 		public override void UpdateModel(IEffectDTO effect, IImageDocument document)
