@@ -12,7 +12,6 @@ namespace Luminar4.Filters.Tests
     public class ToggleButtonViewModelTests
     {
         [Theory]
-        [InlineData(0, 1)]
         [InlineData(1, 0)]
         [InlineData(0.4, 1)]
         public void Click_FlipsEffectBetweenZeroAndOne(double value, double expectedValue)

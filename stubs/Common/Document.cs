@@ -50,6 +50,7 @@ namespace Common.Core.Documents
 
     public class ImageDocument : IImageDocument
     {
+        private readonly List<Layer> _layers;
         private ILayer _currentLayer;
 
         /// <summary>
@@ -57,13 +58,12 @@ namespace Common.Core.Documents
         /// </summary>
         public ImageDocument(params Layer[] layers)
         {
-            LayersList = layers.ToList();
-            _currentLayer = LayersList.LastOrDefault();
+            _layers = layers.ToList();
+            _currentLayer = _layers.LastOrDefault();
         }
 
         public Guid Guid { get; } = Guid.NewGuid();
-        public List<Layer> LayersList { get; }
-        public IEnumerable<ILayer> Layers => LayersList;
+        public IEnumerable<ILayer> Layers => _layers;
         public ILayersManager LayersManager { get; } = new LayersManager();
         public IFiltersService FiltersService { get; } = new FiltersService();
         public CancellationToken CancellationToken => CancellationToken.None;
