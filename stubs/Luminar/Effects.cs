@@ -30,7 +30,7 @@ namespace Luminar.Filters.Models
         public string EffectName => DTO.EffectName;
         public bool IsHidden => DTO.IsHidden;
         public bool IsEnabled { get; private set; } = true;
-        public virtual double Value => DTO.Value;
+        public double Value => DTO.Value;
         public double DefaultValue => DTO.DefaultValue;
 
         /// <summary>

@@ -64,11 +64,7 @@ namespace Luminar4.Filters.Models.Textures
         private static string GetCategory(string folder, string filePath)
         {
             var fileFolder = Path.GetDirectoryName(filePath);
-            if (string.Equals(Path.GetFullPath(fileFolder), Path.GetFullPath(folder).TrimEnd(Path.DirectorySeparatorChar), StringComparison.Ordinal))
-            {
-                return null;
-            }
-            return Path.GetFileName(fileFolder);
+            return Path.GetFullPath(fileFolder) == Path.GetFullPath(folder) ? null : Path.GetFileName(fileFolder);
         }
     }
 }
