@@ -1,7 +1,11 @@
 using System.ComponentModel;
+using System.Linq;
 using Common.Core.Documents;
+using Common.Core.Enums;
+using Common.Filters.DataModels;
 using Common.Infrastructure.Enums;
 using Luminar.Filters.Models;
+using Luminar.Filters.ViewModels.Effects;
 using Xunit;
 
 namespace Luminar4.Filters.Tests
@@ -51,6 +55,20 @@ namespace Luminar4.Filters.Tests
             var second = factory.GetView(new FiltersGroupModel(), TestFilters.SplitToning(), new ImageDocument(secondLayer), null, secondLayer, null);
 
             Assert.NotSame(first, second);
+        }
+
+        [Fact]
+        public void GetView_PanelGroups_EachStandsOnlyInItsOwnList()
+        {
+            var factory = TestFilters.CreateFactory(_viewFactory);
+            var filter = TestFilters.Create(FilterType.Curves, TestFilters.HiddenTexture());
+            filter.EffectsGroups.Add(new EffectsGroup { GroupName = "Main", GroupType = EffectsGroupType.Panel, Effects = { filter.Effects[0] } });
+            filter.EffectsGroups.Add(new EffectsGroup { GroupName = "More", GroupType = EffectsGroupType.Panel, IsAdvanced = true, Effects = { filter.Effects[0] } });
+
+            var view = (RecordedView)factory.GetView(new FiltersGroupModel(), filter, new ImageDocument(), null, null, null);
+
+            Assert.Equal(new[] { "Main" }, view.ViewModel.Items.OfType<GroupHeaderViewModel>().Select(x => x.Name));
+            Assert.Equal(new[] { "More" }, view.ViewModel.AdvancedItems.OfType<GroupHeaderViewModel>().Select(x => x.Name));
         }
 
         [Fact]

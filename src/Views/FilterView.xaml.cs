@@ -2,7 +2,7 @@
  * Settings panel of one filter over its FilterViewModel. The code here only turns mouse and slider
  * input into the curve editor's commands: pointer positions go to the commands in unit
  * coordinates (Y pointing up), and an adjuster slider previews while it is dragged and commits
- * when it is let go.
+ * when it is let go, or at once when a click on its track or a key moves it.
  */
 using System.Windows;
 using System.Windows.Controls;
@@ -90,9 +90,15 @@ namespace Luminar4.Filters.Views
         {
             var slider = (Slider)sender;
             var thumb = (slider.Template?.FindName("PART_Track", slider) as Track)?.Thumb;
+            var adjuster = GetAdjusterCommands(slider);
             if (thumb != null && thumb.IsDragging)
             {
-                GetAdjusterCommands(slider).preview?.Execute(e.NewValue);
+                adjuster.preview?.Execute(e.NewValue);
+            }
+            else if (adjuster.value != e.NewValue)
+            {
+                // A value that the binding brings from the curve is not sent back.
+                adjuster.update?.Execute(e.NewValue);
             }
         }
 
@@ -103,21 +109,22 @@ namespace Luminar4.Filters.Views
         }
 
         /// <summary>
-        /// The slider's Tag names its adjuster of the selected curve: Black, Gray or White.
+        /// The slider's Tag names its adjuster of the selected curve: Black, Gray or White, with
+        /// the curve's value of it.
         /// </summary>
-        private static (DelegateCommand<double?> preview, DelegateCommand<double?> update) GetAdjusterCommands(Slider slider)
+        private static (DelegateCommand<double?> preview, DelegateCommand<double?> update, double? value) GetAdjusterCommands(Slider slider)
         {
             var curve = (slider.DataContext as CurvesViewModel)?.SelectedCurve;
             switch (curve == null ? null : slider.Tag as string)
             {
                 case "Black":
-                    return (curve.BlackValuePreviewUpdateCommand, curve.BlackValueUpdateCommand);
+                    return (curve.BlackValuePreviewUpdateCommand, curve.BlackValueUpdateCommand, curve.Black);
                 case "Gray":
-                    return (curve.GrayValuePreviewUpdateCommand, curve.GrayValueUpdateCommand);
+                    return (curve.GrayValuePreviewUpdateCommand, curve.GrayValueUpdateCommand, curve.Gray);
                 case "White":
-                    return (curve.WhiteValuePreviewUpdateCommand, curve.WhiteValueUpdateCommand);
+                    return (curve.WhiteValuePreviewUpdateCommand, curve.WhiteValueUpdateCommand, curve.White);
                 default:
-                    return (null, null);
+                    return (null, null, null);
             }
         }
 

@@ -57,7 +57,7 @@ namespace Luminar4.Filters.Models.Filters
                 var effectsGroups = dto.EffectsGroups.Where(x => x.IsAdvanced == false && x.GroupType == EffectsGroupType.Tab);
                 items.AddIfNotNull(GetTabItems(effectsGroups));
 
-                var groups = dto.EffectsGroups.Where(x => x.GroupType == EffectsGroupType.Panel);
+                var groups = dto.EffectsGroups.Where(x => x.IsAdvanced == false && x.GroupType == EffectsGroupType.Panel);
                 items.AddRange(GetFilterItems(groups));
 
                 var defaultGroup = dto.GetGroupedEffects(EffectsGroupType.None);
@@ -86,7 +86,7 @@ namespace Luminar4.Filters.Models.Filters
             var items = new List<IFilterItem>();
 
             var dto = GetDTO() as MainFilterDTO;
-            var groups = dto?.EffectsGroups?.Where(x => x.GroupType == EffectsGroupType.Panel);
+            var groups = dto?.EffectsGroups?.Where(x => x.IsAdvanced && x.GroupType == EffectsGroupType.Panel);
             if (groups != null)
             {
                 var effectsGroups = dto.EffectsGroups.Where(x => x.IsAdvanced && x.GroupType == EffectsGroupType.Tab);
