@@ -27,6 +27,7 @@ namespace Example
         public static void Main()
         {
             var application = new Application();
+            application.Resources.MergedDictionaries.Add(new ResourceDictionary { Source = new Uri("pack://application:,,,/Stubs;component/Luminar/ViewModels.xaml") });
             application.Startup += (sender, e) => application.MainWindow = CreateWindow();
             application.Startup += (sender, e) => application.MainWindow.Show();
             application.Run();

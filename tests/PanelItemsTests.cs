@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using System.Threading.Tasks;
 using Common.Core.Documents;
 using Common.Core.DTO;
@@ -87,23 +86,27 @@ namespace Luminar4.Filters.Tests
                 var view = (RecordedView)factory.GetView(new FiltersGroupModel(), filter, new ImageDocument(), null, null, null);
                 var textures = (SkyReplacementTexturesViewModel)view.ViewModel.Items[0];
                 var headerBefore = textures.Title;
-                var builds = 0;
+                var selectedBeforeOpening = textures.IsAnyTextureSelected;
                 var rebuilt = new TaskCompletionSource<bool>();
                 textures.PropertyChanged += (sender, e) =>
                 {
-                    if (e.PropertyName == nameof(textures.MenuItems) && Interlocked.Increment(ref builds) == 2)
+                    if (e.PropertyName == nameof(textures.MenuItems))
                     {
                         rebuilt.TrySetResult(true);
                     }
                 };
                 textures.IsOpen = true;
-                // The first opening builds the menu, and the first check of the custom folder rebuilds it.
+                // The first check of the custom folder rebuilds the menu.
                 Assert.Same(rebuilt.Task, await Task.WhenAny(rebuilt.Task, Task.Delay(5000)));
+                view.ViewModel.ResetCommand.Execute();
+                var selectedAfterReset = textures.IsAnyTextureSelected;
                 var menu = textures.MenuItems.Where(x => x.ItemData != null).ToList();
                 var clear = menu.Single(x => x.Name == "Clear.jpg");
                 clear.Command.Execute(null);
 
                 Assert.Equal("Sky Selection", headerBefore);
+                Assert.False(selectedBeforeOpening);
+                Assert.False(selectedAfterReset);
                 Assert.Equal(new[] { "Mine.png", "Clear.jpg" }, menu.Select(x => x.Name));
                 Assert.Equal(builtIn, filter.Effects[0].OptionalData);
                 Assert.Equal("Clear.jpg", textures.Title);

@@ -1,7 +1,8 @@
 /*
  * View model of one filter's settings panel. It takes the filter's items and advanced items once,
  * follows whether the filter applies to the current layer, and reports to the filter when the
- * advanced items are opened.
+ * advanced items are opened. The host's filter header resets, deletes and edits the mask of the
+ * filter through its commands.
  */
 using System.Collections.Generic;
 using System.Linq;
@@ -17,6 +18,9 @@ namespace Luminar4.Filters.ViewModels
         private readonly FilterModel _model;
         private bool _isEnabled;
         private DelegateCommand _advancedSettingsOpenedCommand;
+        private DelegateCommand _resetCommand;
+        private DelegateCommand _deleteCommand;
+        private DelegateCommand _editMaskCommand;
 
         /// <summary>
         /// Null entries, effects that have no control, are left out.
@@ -49,6 +53,12 @@ namespace Luminar4.Filters.ViewModels
 
         public DelegateCommand AdvancedSettingsOpenedCommand =>
             _advancedSettingsOpenedCommand ?? (_advancedSettingsOpenedCommand = new DelegateCommand(_model.AdvancedSettingsOpened));
+
+        public DelegateCommand ResetCommand => _resetCommand ?? (_resetCommand = new DelegateCommand(_model.Reset));
+
+        public DelegateCommand DeleteCommand => _deleteCommand ?? (_deleteCommand = new DelegateCommand(_model.Delete));
+
+        public DelegateCommand EditMaskCommand => _editMaskCommand ?? (_editMaskCommand = new DelegateCommand(_model.PrepareModelForEditMask));
 
         public bool HasItems()
         {

@@ -1,6 +1,7 @@
 /*
  * Stand-in for the host's curve helpers: the spline that draws a tone curve and the knot handle
- * that the curve editor places on its canvas.
+ * that the curve editor places on its canvas; and for the host's EffectSlider control, a slider
+ * that exposes its thumb.
  */
 using System;
 using System.Collections.Generic;

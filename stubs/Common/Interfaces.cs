@@ -1,7 +1,8 @@
 /*
  * Stand-in for the host's interfaces that this module calls: the document and its layers, the
  * filter and effect DTOs and models, the factories the host asks for, the renderer's histogram and
- * the application environment. Members are the ones the module and the stand-ins call.
+ * the application environment, with the members that the module, the other stand-ins or the
+ * example use.
  */
 using System;
 using System.Collections.Generic;

@@ -82,4 +82,21 @@ namespace Common.MVVM.DataModels
 
         public ICommand Command { get; }
     }
+
+    /// <summary>
+    /// A separator line between menu entries: it has no command and is never checked.
+    /// </summary>
+    public class MenuSeparatorItem : ICommonMenuItem
+    {
+        public string Name { get; set; }
+        public object ItemData { get; set; }
+
+        public bool IsChecked
+        {
+            get => false;
+            set { }
+        }
+
+        public ICommand Command => null;
+    }
 }

@@ -1,7 +1,7 @@
 /*
- * Stand-in for the host's effect models. Each keeps its DTO: the value, the default and the
- * enabled state are read from it, UpdateValue writes it, raises ValueChanged and, when asked,
- * hands the DTO to the parent filter so that the document applies it.
+ * Stand-in for the host's effect models. Each keeps its DTO: the value and the default are read
+ * from it, UpdateValue writes it, raises ValueChanged and, when asked, hands the DTO to the parent
+ * filter so that the document applies it. The enabled state is the model's own, set by the filter.
  */
 using System;
 using Common.Core.Interfaces;
@@ -128,7 +128,7 @@ namespace Luminar.Filters.Models.Effects
         }
 
         /// <summary>
-        /// Raised when a reset replaces the data with none.
+        /// Raised when a reset replaces the data.
         /// </summary>
         public event Action ValueRecreated;
 
@@ -168,9 +168,13 @@ namespace Luminar.Filters.Models.Effects
             Parent?.PreviewEffect(DTO);
         }
 
+        /// <summary>
+        /// A texture resets to none and a curve to an empty list, read as the default curve, so that
+        /// the same kind of model is made from the DTO again.
+        /// </summary>
         public override void Reset()
         {
-            DTO.OptionalData = null;
+            DTO.OptionalData = typeof(T) == typeof(string) ? null : Activator.CreateInstance(typeof(T));
             DTO.OptionalDataInfo = null;
             ValueRecreated?.Invoke();
             RaiseValueChanged();

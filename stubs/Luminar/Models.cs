@@ -3,7 +3,8 @@
  * effects factory and keeps the document and the DTO. Effect updates go to the document's filters
  * service with a history step name; effects that the service changes are read back; reset, delete
  * and the enabled state work on the DTO. When its document's current layer changes, it checks
- * again whether the filter applies, as the host's layer panel makes every filter do.
+ * again whether the filter applies, as the host's layer panel makes every filter do. Also the
+ * host's OpacityModel: a filter's overall amount as a slider effect.
  */
 using System;
 using System.Collections.Generic;

@@ -285,8 +285,8 @@ namespace Luminar.Filters.ViewModels.BaseEffects
     }
 
     /// <summary>
-    /// A button with a drop-down menu. The menu is built from GetMenuItems when it is first
-    /// opened; each later opening lets the subclass update it.
+    /// A button with a drop-down menu. The menu is built from GetMenuItems when it is first read,
+    /// so it exists whenever it is read; each opening lets the subclass update it.
     /// </summary>
     public abstract class DropDownButtonViewModel : ObservableItem, IFilterItem
     {
@@ -294,7 +294,7 @@ namespace Luminar.Filters.ViewModels.BaseEffects
         private bool _isOpen;
         private ObservableCollection<ICommonMenuItem> _menuItems;
 
-        public static ICommonMenuItem MenuSeparator { get; } = new MenuSelectableItem(null, null);
+        public static ICommonMenuItem MenuSeparator { get; } = new MenuSeparatorItem();
 
         public string Title
         {
@@ -304,7 +304,7 @@ namespace Luminar.Filters.ViewModels.BaseEffects
 
         public ObservableCollection<ICommonMenuItem> MenuItems
         {
-            get => _menuItems;
+            get => _menuItems ?? (_menuItems = GetMenuItems());
             private set => SetProperty(ref _menuItems, value);
         }
 
@@ -315,10 +315,6 @@ namespace Luminar.Filters.ViewModels.BaseEffects
             {
                 if (SetProperty(ref _isOpen, value) && value)
                 {
-                    if (MenuItems == null)
-                    {
-                        ResetMenuItems();
-                    }
                     OnUpdateItems();
                 }
             }
