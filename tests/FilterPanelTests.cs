@@ -1,11 +1,14 @@
 using System.ComponentModel;
 using System.Linq;
 using Common.Core.Documents;
+using Common.Core.DTO;
 using Common.Core.Enums;
 using Common.Filters.DataModels;
 using Common.Infrastructure.Enums;
 using Luminar.Filters.Models;
+using Luminar.Filters.ViewModels.BaseEffects;
 using Luminar.Filters.ViewModels.Effects;
+using Luminar4.Filters.ViewModels.Buttons;
 using Xunit;
 
 namespace Luminar4.Filters.Tests
@@ -69,6 +72,37 @@ namespace Luminar4.Filters.Tests
 
             Assert.Equal(new[] { "Main" }, view.ViewModel.Items.OfType<GroupHeaderViewModel>().Select(x => x.Name));
             Assert.Equal(new[] { "More" }, view.ViewModel.AdvancedItems.OfType<GroupHeaderViewModel>().Select(x => x.Name));
+        }
+
+        [Fact]
+        public void ResetCommand_LutMapping_ClearsTheLoadedFileAndTheTexture()
+        {
+            var factory = TestFilters.CreateFactory(_viewFactory);
+            var filter = TestFilters.Create(FilterType.LutMapping, TestFilters.HiddenTexture());
+            var view = (RecordedView)factory.GetView(new FiltersGroupModel(), filter, new ImageDocument(), null, null, null);
+            var loader = Assert.IsType<LutLoaderViewModel>(view.ViewModel.Items[0]);
+
+            loader.Load("/luts/Film.cube");
+            var loaded = loader.Image;
+            view.ViewModel.ResetCommand.Execute();
+
+            Assert.Equal("/luts/Film.cube", loaded);
+            Assert.Null(loader.Image);
+            Assert.Null(filter.Effects[0].OptionalData);
+            Assert.Null(filter.Effects[0].OptionalDataInfo);
+        }
+
+        [Fact]
+        public void EditMaskCommand_BlackAndWhite_SwitchesApplyOn()
+        {
+            var factory = TestFilters.CreateFactory(_viewFactory);
+            var filter = TestFilters.Create(FilterType.BlackAndWhite, new EffectDTO { EffectType = EffectType.CheckBox, ParamName = "Apply", Name = "Apply" });
+            var view = (RecordedView)factory.GetView(new FiltersGroupModel(), filter, new ImageDocument(), null, null, null);
+
+            view.ViewModel.EditMaskCommand.Execute();
+
+            Assert.Equal(1, filter.Effects[0].Value);
+            Assert.True(((CheckButtonViewModel)view.ViewModel.Items[0]).IsChecked);
         }
 
         [Fact]
