@@ -93,6 +93,25 @@ namespace Luminar4.Filters.Tests
         }
 
         [Fact]
+        public void DeleteCommand_LutMapping_RemovesTheFilterFromTheDocument()
+        {
+            var factory = TestFilters.CreateFactory(_viewFactory);
+            var filter = TestFilters.Create(FilterType.LutMapping, TestFilters.HiddenTexture());
+            var document = new ImageDocument();
+            var view = (RecordedView)factory.GetView(new FiltersGroupModel(), filter, document, null, null, null);
+            var loader = Assert.IsType<LutLoaderViewModel>(view.ViewModel.Items[0]);
+
+            loader.Load("/luts/Film.cube");
+            var filters = ((FiltersService)document.FiltersService).Filters;
+            var loaded = filters.Contains(filter);
+            view.ViewModel.DeleteCommand.Execute();
+
+            Assert.True(loaded);
+            Assert.DoesNotContain(filter, filters);
+            Assert.Null(loader.Image);
+        }
+
+        [Fact]
         public void EditMaskCommand_BlackAndWhite_SwitchesApplyOn()
         {
             var factory = TestFilters.CreateFactory(_viewFactory);

@@ -216,10 +216,14 @@ namespace Luminar.Filters.ViewModels.BaseEffects
             _texture.UpdateValue(path, true);
         }
 
+        /// <summary>
+        /// Clears the file and what is shown; the filter's own reset has already told the document.
+        /// </summary>
         public void Reset()
         {
             _texture.SetOptionalDataInfo(null);
-            _texture.UpdateValue(null, true);
+            _texture.SetValue(null);
+            RaisePropertyChanged(nameof(Image));
         }
 
         private void Load()
