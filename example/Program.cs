@@ -49,9 +49,6 @@ namespace Example
             var photo = new Layer { LayerType = LayerTypeEnum.Background, HasPortrait = true, HasSkin = true, HasSky = true };
             var current = new Layer { LayerType = LayerTypeEnum.Image, ImageSource = CreateRawSource(), HasSky = true };
             var document = new ImageDocument(photo, current);
-            // Lens geometry shows its effects only on a lens blur layer.
-            var lensLayer = new Layer { LayerType = LayerTypeEnum.LensBlur, ImageSource = CreateRawSource() };
-            var lensDocument = new ImageDocument(lensLayer);
             var renderManager = new RenderManager();
             renderManager.ShowImage(CreateImage());
 
@@ -93,8 +90,7 @@ namespace Example
             var group = new FiltersGroupModel();
             foreach (var filter in filters)
             {
-                var (filterDocument, layer) = filter.FilterType == FilterType.LensGeometry ? (lensDocument, lensLayer) : (document, current);
-                if (filtersFactory.GetView(group, filter, filterDocument, renderManager, layer, layout => { }) is FrameworkElement view)
+                if (filtersFactory.GetView(group, filter, document, renderManager, current, layout => { }) is FrameworkElement view)
                 {
                     var header = CreateHeader(filter.Name, (FilterViewModel)view.DataContext);
                     panels.Children.Add(new GroupBox { Header = header, Content = view, Margin = new Thickness(4) });
@@ -103,7 +99,6 @@ namespace Example
 
             // Selecting the layer lets each filter check whether it applies to it.
             document.CurrentLayer = current;
-            lensDocument.CurrentLayer = lensLayer;
 
             var window = new Window
             {

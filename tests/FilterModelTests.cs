@@ -1,3 +1,4 @@
+using System.Linq;
 using Common.Core.Documents;
 using Common.Core.DTO;
 using Common.Infrastructure.Enums;
@@ -105,6 +106,38 @@ namespace Luminar4.Filters.Tests
             Assert.Equal(expectedApply, _apply.Value);
             Assert.Equal(expectedApply == 1, button.IsChecked);
             Assert.Equal(expectedModule, NavigationManager.Instance.CurrentModule);
+        }
+    }
+
+    public class LensGeometryFilterModelTests
+    {
+        /// <summary>
+        /// Asks the model which of its effects the panel shows.
+        /// </summary>
+        private class ShownEffectsModel : LensGeometryFilterModel
+        {
+            public ShownEffectsModel(MainFilterDTO filter, ImageDocument document)
+                : base(new FiltersGroupModel(), filter, document, null, new EffectsFactory(new QueueDispatcher()))
+            {
+            }
+
+            public string[] ShownEffects => Effects.Where(CheckCondition).Select(x => x.ParamName).ToArray();
+        }
+
+        // Raw image layers show every effect, other image layers all but the raw-only ones, and a
+        // lens blur layer none.
+        [Theory]
+        [InlineData(LayerTypeEnum.Image, true, new[] { "Distortion", "AutoLensCorrectionOn" })]
+        [InlineData(LayerTypeEnum.Image, false, new[] { "Distortion" })]
+        [InlineData(LayerTypeEnum.LensBlur, true, new string[0])]
+        public void ShownEffects_FollowTheCurrentLayer(LayerTypeEnum layerType, bool isRaw, string[] expectedEffects)
+        {
+            var layer = new Layer { LayerType = layerType, ImageSource = new LayerImageSource { IsRaw = isRaw } };
+            var filter = TestFilters.Create(FilterType.LensGeometry, TestFilters.Slider("Distortion"), TestFilters.Slider("AutoLensCorrectionOn"));
+
+            var model = new ShownEffectsModel(filter, new ImageDocument(layer));
+
+            Assert.Equal(expectedEffects, model.ShownEffects);
         }
     }
 

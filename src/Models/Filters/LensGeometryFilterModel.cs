@@ -23,7 +23,7 @@ namespace Luminar4.Filters.Models.Filters
         {
             var layerType = GetCurrentLayer()?.LayerType;
             var isRaw = IsCurrentLayerRaw();
-            if (layerType != LayerTypeEnum.LensBlur)
+            if (layerType == LayerTypeEnum.LensBlur)
             {
                 return false;
             }
