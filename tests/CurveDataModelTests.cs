@@ -132,6 +132,18 @@ namespace Luminar4.Filters.Tests
             Assert.Equal(new[] { new Point(0.2, 0.1), new Point(0.8, 0.9) }, curve.Knots);
         }
 
+        [Fact]
+        public void IsDefault_TrueOnlyForTheUntouchedDiagonal()
+        {
+            var curve = CreateCurve(0, 1);
+            bool isDefault = curve.IsDefault();
+
+            curve.AddKnot(new Point(0.3, 0.4));
+
+            Assert.True(isDefault);
+            Assert.False(curve.IsDefault());
+        }
+
         // Case 2 keeps the ratio of Power to the edges; case 1 drags Power along, and a
         // request that would push Power past white is capped at Power - MinGap before the drag.
         [Theory]

@@ -219,7 +219,7 @@ namespace Luminar4.Filters.DataModels
 
         public bool IsDefault()
         {
-            return Power != Middle || Knots.Count != 2 || Knots[0].X != Minimum || Knots[0].Y != Minimum || Knots[1].X != Maximum || Knots[1].Y != Maximum;
+            return Power == Middle && Knots.Count == 2 && Knots[0].X == Minimum && Knots[0].Y == Minimum && Knots[1].X == Maximum && Knots[1].Y == Maximum;
         }
 
         #region Power, Black, White manipulation

@@ -203,7 +203,7 @@ namespace Luminar4.Filters.ViewModels
         }
 
         /// <summary>
-        /// Set from _data.IsDefault() by SetIsChanged on every render and forced to false at the
+        /// Set from !_data.IsDefault() by SetIsChanged on every render and forced to false at the
         /// end of SetDefaultValues.
         /// </summary>
         public bool IsChanged
@@ -268,7 +268,7 @@ namespace Luminar4.Filters.ViewModels
 
         private void SetIsChanged()
         {
-            IsChanged = _data.IsDefault();
+            IsChanged = !_data.IsDefault();
         }
 
         /// <summary>
@@ -554,7 +554,7 @@ namespace Luminar4.Filters.ViewModels
         }
 
         /// <summary>
-        /// Commits whatever the drag left in _data.
+        /// Commits whatever the drag left in _data and ends the drag.
         /// </summary>
         private void KnotMouseUpCommandExecute(Point? point)
         {
@@ -562,6 +562,7 @@ namespace Luminar4.Filters.ViewModels
             {
                 return;
             }
+            _draggingKnotIndex = -1;
             Update();
         }
 
