@@ -179,10 +179,14 @@ namespace Luminar4.Filters.Tests
         [Fact]
         public void LoadOriginal_ClearsPathAndKeepsName()
         {
+            string nameOnChange = null;
+            _model.ValueChanged += () => nameOnChange = _model.TextureName;
+
             _model.LoadOriginal("Original");
 
             Assert.Equal(string.Empty, _texture.Value);
             Assert.Equal("Original", _model.TextureName);
+            Assert.Equal("Original", nameOnChange);
         }
 
         [Theory]

@@ -62,9 +62,9 @@ namespace Luminar4.Filters.Models.Textures
         public void LoadOriginal(string name)
         {
             // An empty path marks the original texture, while its name is kept in the optional
-            // info.
-            _datamodel.UpdateValue(string.Empty, true);
+            // info. The name is stored first, as in SetTexture.
             _datamodel.SetOptionalDataInfo(name);
+            _datamodel.UpdateValue(string.Empty, true);
         }
         
         public string TextureName => _datamodel.OptionalDataInfo;
@@ -109,7 +109,7 @@ namespace Luminar4.Filters.Models.Textures
             // The folder is opened only when CreateDirectory returns true.
             if (DirectoryOperationsHelper.CreateDirectory(folder))
             {
-                ProcessRunner.Start(folder, waitToExit: true);
+                ProcessRunner.Start(folder, waitToExit: false);
             }    
         }
 

@@ -139,7 +139,7 @@ namespace Luminar4.Filters.ViewModels.Textures
 
         protected void LoadCustomTexture(ICommonMenuItem item)
         {
-            OpenFileDialog dialog = FileDialogHelper.CreateLoadDialog(GetTexturesExtensions());
+            using OpenFileDialog dialog = FileDialogHelper.CreateLoadDialog(GetTexturesExtensions());
             if (dialog.ShowDialog() == DialogResult.OK)
             {
                 string path = dialog.FileName;
