@@ -65,7 +65,7 @@ namespace Luminar4.Filters.Behaviors
 
         private void OnMouseLeave(object sender, MouseEventArgs e)
         {
-            if (!_thumb.IsDragging)
+            if (_thumb == null || !_thumb.IsDragging)
             {
                 ManipulationCommand?.Execute(false);
             }

@@ -39,6 +39,7 @@ namespace Luminar4.Filters.Models.Effects
 				if(layer.LayerType == LayerTypeEnum.Background)
 				{
 					document.LayersManager.GetLayerHasSkyAsync(document, layer.ID).ContinueWith(r => _dispatcher.InvokeAsync(() => RaiseIsEnabledChanged(r.Result)));
+					break;
 				}
 			}
 		}

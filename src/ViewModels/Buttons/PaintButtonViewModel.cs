@@ -89,10 +89,12 @@ namespace Luminar4.Filters.ViewModels.Buttons
 
         private void OnNavigationToModuleChanged(NavigationToViewEnum view)
         {
-            // Only navigation to a different view clears the check mark.
+            // Only navigation to a different view clears the check mark and stops listening for
+            // Escape.
             if (view != _paintViewType)
             {
                 IsChecked = false;
+                UnSubscribeSpaceEvent();
             }
         }
 
