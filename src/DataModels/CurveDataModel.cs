@@ -461,7 +461,7 @@ namespace Luminar4.Filters.DataModels
         }
 
         /// <summary>
-        /// oldMinMax and oldRange hold the first and last knots themselves. Interior knots are
+        /// oldMin and oldMax are the first and last knots themselves. Interior knots are
         /// mapped linearly from the old edge box to the new one in both X and Y. Example: with
         /// edges (0,0) and (1,1), moving black to (0.2,0) sends an interior knot at (0.5,0.5) to
         /// (0.6,0.5).
@@ -469,26 +469,26 @@ namespace Luminar4.Filters.DataModels
         private void RemapKnotsRange(int index, Point relativePoint)
         {
             // get range for X or Y
-            Point oldMinMax = _knots[0];
-            Point oldRange = _knots[_knots.Count - 1];
-            Point newMinMax = oldMinMax;
-            Point newRange = oldRange;
+            Point oldMin = _knots[0];
+            Point oldMax = _knots[_knots.Count - 1];
+            Point newMin = oldMin;
+            Point newMax = oldMax;
 
             if (index == 0)
             {
-                newMinMax = relativePoint;
+                newMin = relativePoint;
             }
             else
             {
-                newRange = relativePoint;
+                newMax = relativePoint;
             }
 
             // recalculate knots value in list 
             for (int i = 1; i < _knots.Count - 1; ++i)
             {
                 Point newKnot = _knots[i];
-                newKnot.X = Remap(newKnot.X, oldMinMax.X, oldRange.X, newMinMax.X, newRange.X);
-                newKnot.Y = Remap(newKnot.Y, oldMinMax.Y, oldRange.Y, newMinMax.Y, newRange.Y);
+                newKnot.X = Remap(newKnot.X, oldMin.X, oldMax.X, newMin.X, newMax.X);
+                newKnot.Y = Remap(newKnot.Y, oldMin.Y, oldMax.Y, newMin.Y, newMax.Y);
                 _knots[i] = newKnot;
             }
 

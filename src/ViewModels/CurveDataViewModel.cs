@@ -19,6 +19,7 @@ using Common.Infrastructure.Extensions;
 using Common.MVVM;
 using Luminar.Filters.Models.Effects;
 using Luminar.Filters.ViewModels.Filters.CurvesHelpers;
+using Luminar4.Filters.DataModels;
 using Prism.Commands;
 
 namespace Luminar4.Filters.ViewModels
@@ -37,7 +38,7 @@ namespace Luminar4.Filters.ViewModels
         /// <summary>
         /// Knots and adjusters live here; it is the sole source for rendering and for GetCurve.
         /// </summary>
-        private readonly Luminar4.Filters.DataModels.CurveDataModel _data;
+        private readonly CurveDataModel _data;
         /// <summary>
         /// Pixel size of the plot, used both to map unit coordinates to the container and to size
         /// the 9-pixel hit area.
@@ -49,9 +50,9 @@ namespace Luminar4.Filters.ViewModels
         /// Power value, written as the first entry of every list sent to the model and compared
         /// against the incoming power in ReadDataFromModel.
         /// </summary>
-        private double _gray = 0.5;
+        private double _gray = CurveDataModel.Middle;
         private double _black;
-        private double _white = 1.0;
+        private double _white = CurveDataModel.Maximum;
         private Point _startPoint;
         private PathSegmentCollection _lineSegments;
         private ObservableCollection<ObservablePoint> _visiblePoints;
@@ -71,7 +72,7 @@ namespace Luminar4.Filters.ViewModels
             double displayWidth, double displayHeight, double lineThickness)
         {
             _model = model;
-            _data = new Luminar4.Filters.DataModels.CurveDataModel();
+            _data = new CurveDataModel();
             _data.MinXChanged += OnMinXChanged;
             _data.MaxXChanged += OnMaxXChanged;
             _data.PowerChanged += OnPowerChanged;
@@ -80,7 +81,6 @@ namespace Luminar4.Filters.ViewModels
             _displayHeight = displayHeight;
             // Clip shape matching the plot size, with corner radii of 6.
             Rect = new RectangleGeometry(new Rect{X = 0, Y = 0, Width = _displayWidth, Height=_displayHeight}, 6, 6);
-            RaisePropertyChanged(nameof(Rect));
             HistogramType = histogramType;
             LineThickness = lineThickness;
             ContainerMouseMoveCommand = new DelegateCommand<Point?>(ContainerMouseMoveCommandExecute);
@@ -255,7 +255,7 @@ namespace Luminar4.Filters.ViewModels
 
             _gray = _data.Power;
             _black = 0.025;
-            _white = 1.0;
+            _white = CurveDataModel.Maximum;
 
             RaisePropertyChanged(nameof(Gray));
             RaisePropertyChanged(nameof(Black));
@@ -449,8 +449,7 @@ namespace Luminar4.Filters.ViewModels
         /// </summary>
         private List<Point> CalculateSpline(List<Point> points, double power)
         {
-            var splinePoints = SplineHelper.CreatePreparedSplineCurve(points, 1000, SplineHelper.PowerFunction(power));
-            return splinePoints;
+            return SplineHelper.CreatePreparedSplineCurve(points, CurveDataModel.SplineSegmentsCount, SplineHelper.PowerFunction(power));
         }
 
         /// <summary>
@@ -481,7 +480,7 @@ namespace Luminar4.Filters.ViewModels
             var index = 0;
             foreach (var knot in _data.Knots)
             {
-                if (Math.Abs(point.X - knot.X) * _displayWidth < 9 && Math.Abs(point.Y - knot.Y) * _displayHeight < 9)
+                if (Math.Abs(point.X - knot.X) * _displayWidth < CurveDataModel.KnotHitRadius && Math.Abs(point.Y - knot.Y) * _displayHeight < CurveDataModel.KnotHitRadius)
                     return index;
                 index++;
             }
@@ -534,7 +533,7 @@ namespace Luminar4.Filters.ViewModels
             _draggingKnotIndex = GetKnotIndexFromPoint(point.Value);
             if (_draggingKnotIndex == -1)
             {
-                if (_data.Knots.Count >= 10)
+                if (_data.Knots.Count >= CurveDataModel.MaxKnotsCount)
                 {
                     return;
                 }

@@ -15,7 +15,6 @@ using Common.Core.Images.Base;
 using Common.Infrastructure.Enums;
 using Common.MVVM;
 using Luminar.Filters.Interfaces;
-using Luminar4.Filters.ViewModels;
 using Prism.Commands;
 
 namespace Luminar4.Filters.ViewModels
@@ -40,7 +39,7 @@ namespace Luminar4.Filters.ViewModels
         {
             _renderManager = renderManager;
             
-            var curves = dataModels.Select(x => CurveDataViewModel(x));
+            var curves = dataModels.Select(x => CreateCurveDataViewModel(x));
        
             Curves = new ObservableCollection<CurveDataViewModel>(curves);
             SelectedCurve = Curves.FirstOrDefault();
@@ -53,7 +52,7 @@ namespace Luminar4.Filters.ViewModels
             renderManager.HistogramChanged += OnHistogramImagesChanged;
         }
 
-        private void OnHistogramImagesChanged(Common.Core.Images.Base.IHistogramGenerator histogramGenerator)
+        private void OnHistogramImagesChanged(IHistogramGenerator histogramGenerator)
         {
             SetHistogram(histogramGenerator);
         }
@@ -123,7 +122,7 @@ namespace Luminar4.Filters.ViewModels
         /// A missing generator or no selected curve clears the image instead of keeping a stale
         /// one.
         /// </summary>
-        private void SetHistogram(Common.Core.Images.Base.IHistogramGenerator histogramGenerator)
+        private void SetHistogram(IHistogramGenerator histogramGenerator)
         {
             if (histogramGenerator == null || SelectedCurve == null)
             {
@@ -137,7 +136,7 @@ namespace Luminar4.Filters.ViewModels
         /// Each curve gets the shared display size and thickness, plus colour and histogram type
         /// chosen from its ParamName.
         /// </summary>
-        private CurveDataViewModel CurveDataViewModel(Luminar.Filters.Models.Effects.OptionalDataModel<List<float>> x)
+        private CurveDataViewModel CreateCurveDataViewModel(Luminar.Filters.Models.Effects.OptionalDataModel<List<float>> x)
         {
             return new CurveDataViewModel(x, GetColor(x.ParamName), GetHistogramType(x.ParamName), DisplayWidth, DisplayHeight, LineThickness);
         }
@@ -145,7 +144,7 @@ namespace Luminar4.Filters.ViewModels
         /// <summary>
         /// "RGB" and any unrecognised name both get the white entry.
         /// </summary>
-        private System.Windows.Media.Color GetColor(string paramName)
+        private Color GetColor(string paramName)
         {
             switch (paramName)
             {
@@ -158,10 +157,10 @@ namespace Luminar4.Filters.ViewModels
          
         }
 
-        private readonly System.Windows.Media.Color ColorWhite = (System.Windows.Media.Color)System.Windows.Media.ColorConverter.ConvertFromString("#b3b3b3");
-        private readonly System.Windows.Media.Color ColorRed = (System.Windows.Media.Color)System.Windows.Media.ColorConverter.ConvertFromString("#d45144");
-        private readonly System.Windows.Media.Color ColorGreen = (System.Windows.Media.Color)System.Windows.Media.ColorConverter.ConvertFromString("#65bc67");
-        private readonly System.Windows.Media.Color ColorBlue = (System.Windows.Media.Color)System.Windows.Media.ColorConverter.ConvertFromString("#4775e1");
+        private readonly Color ColorWhite = (Color)ColorConverter.ConvertFromString("#b3b3b3");
+        private readonly Color ColorRed = (Color)ColorConverter.ConvertFromString("#d45144");
+        private readonly Color ColorGreen = (Color)ColorConverter.ConvertFromString("#65bc67");
+        private readonly Color ColorBlue = (Color)ColorConverter.ConvertFromString("#4775e1");
 
         /// <summary>
         /// Unrecognised names fall back to Luminance, the same as "RGB".
