@@ -11,7 +11,7 @@ namespace Luminar4.Filters.ViewModels.Buttons
 {
     public abstract class CheckButtonViewModel : ObservableItem, IFilterItem
     {
-        private DelegateCommand _startPaintingCommand;
+        private DelegateCommand _checkCommand;
         private bool _isEnabled = true;
         /// <summary>
         /// Nullable, so it holds neither state until a subclass sets it.
@@ -30,7 +30,7 @@ namespace Luminar4.Filters.ViewModels.Buttons
         /// <summary>
         /// Created on first read and cached, so each button exposes a single command instance.
         /// </summary>
-        public DelegateCommand CheckCommand => _startPaintingCommand ?? (_startPaintingCommand = new DelegateCommand(CheckCommandExecute));
+        public DelegateCommand CheckCommand => _checkCommand ?? (_checkCommand = new DelegateCommand(CheckCommandExecute));
 
         public bool? IsChecked
         {

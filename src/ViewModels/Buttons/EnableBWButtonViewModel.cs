@@ -30,8 +30,7 @@ namespace Luminar4.Filters.ViewModels.Buttons
 
         public void SetEnabled(bool isEnabled)
         {
-            var booltodouble = isEnabled ? 1.0 : 0.0;
-            SetEnabled(booltodouble);
+            SetEnabled(isEnabled ? 1.0 : 0.0);
         }
 
         protected override void CheckCommandExecute()

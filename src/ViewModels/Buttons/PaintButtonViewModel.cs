@@ -67,7 +67,7 @@ namespace Luminar4.Filters.ViewModels.Buttons
 
                 StartPaint();
                 // The subscription token is kept so that Uncheck can remove the Escape handler.
-                SubscribeSpaceEvent();
+                SubscribeEscapeKeyEvent();
             }
         }
 
@@ -78,7 +78,7 @@ namespace Luminar4.Filters.ViewModels.Buttons
         public void Uncheck()
         {
             NavigationManager.Instance.NavigateToModule(NavigationToViewEnum.Main);
-            UnSubscribeSpaceEvent();
+            UnsubscribeEscapeKeyEvent();
         }
 
         private void OnCurrentLayerChanged(ILayer layer)
@@ -94,18 +94,18 @@ namespace Luminar4.Filters.ViewModels.Buttons
             if (view != _paintViewType)
             {
                 IsChecked = false;
-                UnSubscribeSpaceEvent();
+                UnsubscribeEscapeKeyEvent();
             }
         }
 
         protected abstract void OnEscapeKeyDownEvent(KeyEventArgs e);
 
-        private void SubscribeSpaceEvent()
+        private void SubscribeEscapeKeyEvent()
         {
             _escapeKeyEventSubscription = EventAggregator.GetEvent<EscapeKeyDownEvent>().Subscribe(OnEscapeKeyDownEvent, ThreadOption.UIThread, false);            
         }
 
-        private void UnSubscribeSpaceEvent()
+        private void UnsubscribeEscapeKeyEvent()
         {
             EventAggregator.GetEvent<EscapeKeyDownEvent>().Unsubscribe(_escapeKeyEventSubscription);
         }
