@@ -13,6 +13,7 @@ using Common.Files.Helpers;
 using Common.Infrastructure.ApplicationEnvironment;
 using Common.Infrastructure.Enums;
 using Common.Settings;
+using Luminar4.Filters.DataModels;
 using Luminar.Filters.Models;
 using Luminar.Filters.Models.Effects;
 using System.IO;
@@ -60,15 +61,14 @@ namespace Luminar4.Filters.Models.Textures
             // A file whose extension is in the image-types list gets SCREEN, which
             // GetBlendTypeValueFromTexture maps to 4. Any other file keeps ALPHA BLEND, which maps
             // to 1.
-            string category = "ALPHA BLEND";
+            string category = AugmentedSkyBlendModes.AlphaBlend;
             string extension = Path.GetExtension(pathToFile);
             if (ImageFileTypes.GetExtensions(ImageFileTypeEnum.All).Contains(extension))
             {
-                category = "SCREEN";
+                category = AugmentedSkyBlendModes.Screen;
             }
 
-            var info = new ResourceInfo(pathToFile, category);
-            return info;
+            return new ResourceInfo(pathToFile, category);
         }
 
         public override string GetCustomTextureFilePath()
@@ -96,11 +96,11 @@ namespace Luminar4.Filters.Models.Textures
             var type = textureCategory?.ToUpperInvariant();
             switch (type)
             {
-                case "LIGHTEN": return 0;
-                case "ALPHA BLEND": return 1;
-                case "MULTIPLY": return 2;
-                case "ADD": return 3;
-                case "SCREEN": return 4;
+                case AugmentedSkyBlendModes.Lighten: return 0;
+                case AugmentedSkyBlendModes.AlphaBlend: return 1;
+                case AugmentedSkyBlendModes.Multiply: return 2;
+                case AugmentedSkyBlendModes.Add: return 3;
+                case AugmentedSkyBlendModes.Screen: return 4;
                 default: return 0;
             }
         }

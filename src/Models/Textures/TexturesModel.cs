@@ -77,8 +77,7 @@ namespace Luminar4.Filters.Models.Textures
         public virtual ResourceInfo CreateCustomResourceInfo(string pathToFile)
         {
             // Base resources get a null category; subclasses may assign one from the file.
-            var info = new ResourceInfo(pathToFile, null);
-            return info;
+            return new ResourceInfo(pathToFile, null);
         }
 
         public abstract void SaveToSettings(string pathToFile);

@@ -52,7 +52,6 @@ namespace Luminar4.Filters.ViewModels.Textures
         protected TexturesViewModel(ITexturesModel model)
         {
             Model = model;
-            Model = model;
 
             // Model changes refresh the header and check marks, so every later change goes through
             // the same path as the initial UpdateHeader.
@@ -158,8 +157,8 @@ namespace Luminar4.Filters.ViewModels.Textures
 
         private string GetTexturesExtensions()
         {
-            string title = FileDialogHelper.CreateFilesFilter(GetSupportedTextureExtensions());
-            return $"{title}|{title}";
+            string filter = FileDialogHelper.CreateFilesFilter(GetSupportedTextureExtensions());
+            return $"{filter}|{filter}";
         }
 
         protected virtual IEnumerable<string> GetSupportedTextureExtensions()
