@@ -65,8 +65,7 @@ namespace Luminar4.Filters.Factories
         private static string GetKey(FilterType filterType, ILayout layout)
         {
             var layer = layout as ILayer;
-            var isLayer = layout is ILayer;
-            var key = isLayer && layer.LayerType == LayerTypeEnum.Image ? "Img" : "Adj";
+            var key = layer != null && layer.LayerType == LayerTypeEnum.Image ? "Img" : "Adj";
             var isRaw = layer?.IsRaw ?? false;
             var isRawKey = isRaw ? "Raw" : "NonRaw";
             return $"{filterType}|{key}|{isRawKey}";

@@ -32,12 +32,11 @@ namespace Luminar4.Filters.Models.Filters
         /// </summary>
         public override List<IFilterItem> GetFilterItems()
         {
-            List<IFilterItem> myFilters = new List<IFilterItem>
+            return new List<IFilterItem>
             {
                 CreateItem(Amount),
                 new BiColorToningViewModel(this, _layoutChanged),
             };
-            return myFilters;
         }
 
         /// <summary>

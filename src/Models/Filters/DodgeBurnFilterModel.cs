@@ -56,7 +56,7 @@ namespace Luminar4.Filters.Models.Filters
 
         private bool IsMaskExist()
         {
-            return ((ILayout)GetBrushFilter())?.Mask != null;
+            return GetBrushFilter()?.Mask != null;
         }
     }
 }

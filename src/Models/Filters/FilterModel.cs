@@ -98,12 +98,11 @@ namespace Luminar4.Filters.Models.Filters
 
         protected List<IFilterItem> GetFilterItems(EffectsGroup effectsGroup)
         {
-            var result = effectsGroup.Effects
-                                     .SelectMany(CreateModels)
-                                     .GroupBy(x => x.GetType())
-                                     .SelectMany(CreateItems)
-                                     .ToList();
-            return result;
+            return effectsGroup.Effects
+                               .SelectMany(CreateModels)
+                               .GroupBy(x => x.GetType())
+                               .SelectMany(CreateItems)
+                               .ToList();
         }
 
         protected List<IFilterItem> GetFilterItems(IEnumerable<EffectsGroup> effectsGroups)
@@ -115,9 +114,9 @@ namespace Luminar4.Filters.Models.Filters
                 while (enumerator.Current != null)
                 {
                     items.AddIfNotNull(CreateHeader(enumerator.Current.GroupName));
-                    var temp = GetFilterItems(enumerator.Current);
-                    items.AddRangeIfNotNull(temp);
-                    if (enumerator.MoveNext() && temp.HasItems())
+                    var groupItems = GetFilterItems(enumerator.Current);
+                    items.AddRangeIfNotNull(groupItems);
+                    if (enumerator.MoveNext() && groupItems.HasItems())
                     {
                         items.Add(_separator);
                     }
@@ -184,12 +183,12 @@ namespace Luminar4.Filters.Models.Filters
 
         protected override EffectModel GetEffect(string paramName)
         {
-            return Effects.FirstOrDefault(x => x.ParamName == paramName) as Luminar.Filters.Models.EffectModel;
+            return Effects.FirstOrDefault(x => x.ParamName == paramName) as EffectModel;
         }
 
         protected override EffectModel GetEffect(string paramName, string effectName)
         {
-            return Effects.FirstOrDefault(x => x.ParamName == paramName && x.EffectName == effectName) as Luminar.Filters.Models.EffectModel;
+            return Effects.FirstOrDefault(x => x.ParamName == paramName && x.EffectName == effectName) as EffectModel;
         }
 
         protected override OptionalDataModel<T> GetOptionalData<T>(string paramName)
