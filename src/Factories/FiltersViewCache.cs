@@ -45,8 +45,8 @@ namespace Luminar4.Filters.Factories
 
         public IFilterView Get(string key)
         {
-            _viewsCache.TryGetValue(key, out IFilterView filters);
-            return filters;
+            _viewsCache.TryGetValue(key, out IFilterView view);
+            return view;
         }
 
         public void Reset()
